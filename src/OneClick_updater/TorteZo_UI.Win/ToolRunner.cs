@@ -1155,7 +1155,7 @@ namespace FeatureFlagDotNetHelper
             }
             return strFlagVal.ToString();
         }
-        public int getFeatureFlagDwordValue(string strFeatureKey, ref FEATURE_FLAG_STATUS FeatureFlagStatus, bool isProcessImpersonationNeeded = false, IntPtr hSessionToken = 0)
+        public int getFeatureFlagDwordValue(string strFeatureKey, ref FEATURE_FLAG_STATUS FeatureFlagStatus, bool isProcessImpersonationNeeded = false, IntPtr hSessionToken = default(IntPtr))
         {
             int FeatureVal = 0;
             try
@@ -2009,7 +2009,7 @@ namespace FeatureFlagDotNetHelper
             return status;
         }
 
-        public bool isAotLogCollectionEnabled(bool isProcessImpersonationNeeded = false, IntPtr hSessionToken = 0)
+        public bool isAotLogCollectionEnabled(bool isProcessImpersonationNeeded = false, IntPtr hSessionToken = default(IntPtr))
         {
             bool status = false;
             try

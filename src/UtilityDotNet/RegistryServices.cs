@@ -1,0 +1,7 @@
+namespace UtilityDotNet
+{
+    // The updater's registry access, handed to the analytics.
+    public class RegistryServices
+    {
+    }
+}
