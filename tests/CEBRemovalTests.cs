@@ -1,6 +1,4 @@
-using System;
-using System.IO;
-using TorteZo;
+using Microsoft.Win32;
 using TorteZo.CEB;
 using Xunit;
 
@@ -13,21 +11,17 @@ namespace TorteZo.Tests
         [Fact]
         public void RunWithTheFeatureSwitchedOffOnlyLogsThatItSkips()
         {
-            var logPath = Path.GetTempFileName();
-            Environment.SetEnvironmentVariable("TORTEZO_HELPER_LOG", logPath);
-            try
+            using (var ceb = new CebEnvironment())
             {
-                var registryBefore = RegistrySnapshot.Take();
+                ceb.Install(Registry.CurrentUser);
+                ceb.SetGacs("{\"Browser\":{\"RemoveObrotroEnterpriseBrowser\":true}}");
 
                 CEBRemoval.Run(new UpdaterHelper());
 
-                Assert.Equal(new[] { "CEB removal: feature disabled; skipping orchestrator." }, File.ReadAllLines(logPath));
-                Assert.Equal(registryBefore, RegistrySnapshot.Take());
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("TORTEZO_HELPER_LOG", null);
-                File.Delete(logPath);
+                Assert.Equal(new[] { "CEB removal: feature disabled; skipping orchestrator." }, ceb.Log());
+                Assert.True(System.IO.File.Exists(ceb.BrowserExe));
+                Assert.Empty(ceb.Events());
+                Assert.Null(Registry.CurrentUser.OpenSubKey(CebEnvironment.MarkerKey));
             }
         }
     }
