@@ -21,6 +21,7 @@ namespace TorteZo.Tests
                 Assert.Equal(new[] { "CEB removal: feature disabled; skipping orchestrator." }, ceb.Log());
                 Assert.True(System.IO.File.Exists(ceb.BrowserExe));
                 Assert.Empty(ceb.Events());
+                Assert.NotNull(Registry.CurrentUser.OpenSubKey(CebEnvironment.InstallKey));
                 Assert.Null(Registry.CurrentUser.OpenSubKey(CebEnvironment.MarkerKey));
             }
         }
