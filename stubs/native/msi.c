@@ -73,9 +73,9 @@ int MsiEnumRelatedProducts(const uint16_t *upgradeCode, uint32_t reserved, uint3
 
 int MsiConfigureProductEx(const uint16_t *product, int installLevel, int installState, const uint16_t *commandLine)
 {
-    char buf[MAX_PRODUCTS], copy[MAX_PRODUCTS], wanted[64], *upgrade, *code, *next;
+    char buf[MAX_PRODUCTS], kept[MAX_PRODUCTS + 1] = "", copy[MAX_PRODUCTS], wanted[64], *upgrade, *code, *next;
     const char *path = getenv("MSI_PRODUCTS_FILE");
-    long size;
+    size_t keptLength = 0;
     int known = 0;
     FILE *f;
     (void)installLevel;
@@ -83,20 +83,18 @@ int MsiConfigureProductEx(const uint16_t *product, int installLevel, int install
     if (installState != INSTALLSTATE_ABSENT)
         return ERROR_UNKNOWN_PRODUCT;
     narrow(product, wanted, sizeof wanted);
-    if ((size = read_products(buf)) < 0)
+    if (read_products(buf) < 0)
         return ERROR_BAD_CONFIGURATION;
-    memcpy(copy, buf, size + 1);
-    for (char *line = strtok_r(copy, "\r\n", &next); line; line = strtok_r(NULL, "\r\n", &next)) {
-        if (parse_line(line, &upgrade, &code) && strcasecmp(code, wanted) == 0)
+    for (char *line = strtok_r(buf, "\r\n", &next); line; line = strtok_r(NULL, "\r\n", &next)) {
+        memcpy(copy, line, strlen(line) + 1);
+        if (parse_line(copy, &upgrade, &code) && strcasecmp(code, wanted) == 0)
             known = 1;
+        else
+            keptLength += snprintf(kept + keptLength, sizeof kept - keptLength, "%s\n", line);
     }
     if (!known || !(f = fopen(path, "w")))
         return ERROR_UNKNOWN_PRODUCT;
-    for (char *line = strtok_r(buf, "\r\n", &next); line; line = strtok_r(NULL, "\r\n", &next)) {
-        memcpy(copy, line, strlen(line) + 1);
-        if (!(parse_line(copy, &upgrade, &code) && strcasecmp(code, wanted) == 0))
-            fprintf(f, "%s\n", line);
-    }
+    fputs(kept, f);
     fclose(f);
     return ERROR_SUCCESS;
 }
