@@ -53,7 +53,7 @@ namespace TorteZo.Tests
                 adp.SetValue("InstallFolder", "ADP");
             }
             Directory.CreateDirectory(Path.Combine(ProfileDir, UserDataRelative));
-            Directory.CreateDirectory(Path.Combine(ProfileDir, "AppData/Roaming/Microsoft/Windows/Start Menu/Programs"));
+            Directory.CreateDirectory(Path.GetDirectoryName(ShortcutPath));
             File.WriteAllText(ShortcutPath, "shortcut");
         }
 
