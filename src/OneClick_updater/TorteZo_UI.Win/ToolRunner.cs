@@ -635,7 +635,7 @@ namespace FeatureFlagDotNetHelper
                         && ptrisSentryForAmEnabledHandler != IntPtr.Zero && ptrisScheduledAutoUpdateEnabledHandler != IntPtr.Zero && ptrisDiagnosticToolAsAdminEnabledHandler != IntPtr.Zero
                         && ptrisAutoUpdateV2EnabledHandler != IntPtr.Zero && ptrisDSAuthResiliencyEnabledHandler != IntPtr.Zero && ptrisActiveUserUpdateFeatureEnabled != IntPtr.Zero
                         && ptrisGatewayDNSCachingEnabledHandler != IntPtr.Zero && ptrisSentryForKernelCrashEnabledHandler != IntPtr.Zero && ptrisSentryForClientEnabledHandler != IntPtr.Zero
-                        && ptrisAudioPLCEnabledHandler != IntPtr.Zero && ptrisPrinterMonitoringForClientEnabledHandler != IntPtr.Zero
+                        && ptrisUdtRetryThreadEnabledHandler != IntPtr.Zero && ptrisAudioPLCEnabledHandler != IntPtr.Zero && ptrisPrinterMonitoringForClientEnabledHandler != IntPtr.Zero
                         && ptrisResetSSLContextOnLogonEnabledHandler != IntPtr.Zero && ptrisInSessionReconnectEnabledHandler != IntPtr.Zero && ptrisPopSurveyEnabledHandler != IntPtr.Zero
                         && ptrisAotLogCollectionEnabledHandler != IntPtr.Zero && ptrisWebLogOffSupportEnabledHandler != IntPtr.Zero && ptrisUsbRestartDeviceV2EnabledHandler != IntPtr.Zero && ptrisNewEndPointSettingsUIEnabledHandler != IntPtr.Zero && ptrisOfflineAvailabilityIndicatorEnabledHandler != IntPtr.Zero)
                     {
