@@ -1,5 +1,5 @@
 /* Stand-in for the product's native FeatureFlagHelper.dll: every export that the two feature-flag
- * wrappers look up (FeatureFlagDotNetHelper in ToolRunner.cs, Obrotro.FeatureFlagsWrapper.FeatureFlagHelper).
+ * wrappers look up (FeatureFlagDotNetHelper.FeatureFlagDotNetHelper, Obrotro.FeatureFlagsWrapper.FeatureFlagHelper).
  * Flags are "name=value" lines in the file that FEATURE_FLAGS_FILE names, and after useCEBFeatureFlags in
  * the file that CEB_FEATURE_FLAGS_FILE names. Each isXxxEnabled and the two channel calls read the line
  * named after the function; the keyed calls read the key they are given; the plugin call reads one line
