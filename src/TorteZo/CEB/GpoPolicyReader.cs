@@ -1,6 +1,4 @@
-using LibGacsClientService.Net;
 using UpdaterServiceUtility;
-using CtxGacs.CLI;
 using Microsoft.Win32;
 
 
@@ -28,8 +26,7 @@ namespace TorteZo.CEB
             {
                 return fromRegistry64;
             }
-            var fromRegistry32 = ReadFromView(RegistryView.Registry32);
-            return fromRegistry32;
+            return ReadFromView(RegistryView.Registry32);
         }
 
         private PolicyDecision ReadFromView(RegistryView view)

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 
