@@ -146,7 +146,7 @@ namespace TorteZo.CEB
             try
             {
                 var productCodeBuffer = new System.Text.StringBuilder(39); // GUID string + null terminator
-                int rc = UpdaterServiceUtility.Models.WinApi.MsiEnumRelatedProducts(
+                int rc = WinApi.MsiEnumRelatedProducts(
                     AdpUpgradeCode,
                     0,
                     0,
@@ -170,7 +170,7 @@ namespace TorteZo.CEB
                     return false;
                 }
 
-                int uninstallRc = UpdaterServiceUtility.Models.WinApi.MsiConfigureProductEx(
+                int uninstallRc = WinApi.MsiConfigureProductEx(
                     productCode,
                     InstallLevelDefault,
                     InstallStateAbsent,
