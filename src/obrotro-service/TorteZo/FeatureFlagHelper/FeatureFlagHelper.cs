@@ -345,8 +345,7 @@ namespace Obrotro.FeatureFlagsWrapper
                     return defaultValue;
                 }
 
-                bool isEnabled = dlgIsSentryCrashReportingEnabled(isProcessImpersonationNeeded);
-                return isEnabled;
+                return dlgIsSentryCrashReportingEnabled(isProcessImpersonationNeeded);
             }
             catch (Exception ex)
             {
