@@ -57,6 +57,8 @@ namespace TorteZo.Tests
                 Assert.Equal("release", FeatureFlagHelper.GetFeatureFlagString("Name"));
                 FeatureFlagHelper.GetPluginsFeatureFlagStatus(new List<string> { "PluginA", "PluginB" }, ref plugins);
                 Assert.Equal(new Dictionary<string, bool> { { "PluginA", true }, { "PluginB", false } }, plugins);
+                FeatureFlagHelper.GetPluginsFeatureFlagStatus(new List<string> { "PluginB", "PluginB" }, ref plugins);
+                Assert.Equal(new Dictionary<string, bool> { { "PluginB", false } }, plugins);
             }
         }
 

@@ -527,7 +527,7 @@ namespace Obrotro.FeatureFlagsWrapper
                 return;
             }
 
-            Dictionary<string, bool> defaultValue = pluginIds.ToDictionary(pluginId => pluginId, pluginId => true);
+            Dictionary<string, bool> defaultValue = pluginIds.Distinct().ToDictionary(pluginId => pluginId, pluginId => true);
             dictOfPlugins = defaultValue;
 
             try
