@@ -894,7 +894,7 @@ namespace FeatureFlagDotNetHelper
             }
             catch (Exception)
             {
-                return true;
+                return false;
             }
         }
 
@@ -1576,7 +1576,7 @@ namespace FeatureFlagDotNetHelper
             //if dictOfPlugins is empty, then fall back to 'true' value against all pluginIds
             if (!dictOfPlugins.Any())
             {
-                dictOfPlugins = pluginIds.ToDictionary(pluginId=>pluginId, pluginId=>true);
+                dictOfPlugins = pluginIds.Distinct().ToDictionary(pluginId=>pluginId, pluginId=>true);
             }
         }
 
